@@ -252,7 +252,7 @@ public partial class PMS_ProjectStagesMaster : System.Web.UI.Page
                 drHeader["IsActive"] = true;
                 TransactionManager.Save(drHeader, "PMS_ProjectStagesMaster");
 
-                MessageBox.Show(Message.MessageType.Sucess, "Record added successfully !");
+                MessageBox.Show(Message.MessageType.Success, "Record added successfully !");
                 // After a save the input card stays open with cleared fields, so another stage can
                 // be entered at once.
                 ClearControl();
@@ -324,7 +324,7 @@ public partial class PMS_ProjectStagesMaster : System.Web.UI.Page
 
                 TransactionManager.Update(drHeader, "PMS_ProjectStagesMaster");
 
-                MessageBox.Show(Message.MessageType.Sucess, "Record updated successfully !");
+                MessageBox.Show(Message.MessageType.Success, "Record updated successfully !");
                 ClearControl();
                 SetCtrlFocus();
                 GetData();
@@ -349,7 +349,7 @@ public partial class PMS_ProjectStagesMaster : System.Web.UI.Page
             Card(false);
             GetData();
             FillGridView();
-            // Cancel leaves the detail fields disabled until an edit link enables them again.
+            // Cancel leaves the detail fields disabled until Add or an edit link enables them again.
             // Stage code is not part of that set and stays editable.
             DisableEnable(false);
             txtSearch.Focus();
@@ -366,6 +366,7 @@ public partial class PMS_ProjectStagesMaster : System.Web.UI.Page
         try
         {
             Card(true);
+            DisableEnable(true);
             txtStageCode.Focus();
         }
         catch (System.Exception ex)
