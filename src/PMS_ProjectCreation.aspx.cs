@@ -423,9 +423,8 @@ public partial class PMS_ProjectCreation : System.Web.UI.Page
                 DataTable dtExcel = null;
                 if (!string.IsNullOrEmpty(txtSearch.Text))
                 {
-                    // The export filter runs on the Stage Description column, not on Order Name as
-                    // in FillGridView, so it only works if the list table has that column.
-                    DataRow[] dr = vsMasterDataSet.Tables[0].Select("[Stage Description] like '" + txtSearch.Text.Replace("'", "''") + "%'");
+                    // The export filter runs on Order Name, as in FillGridView.
+                    DataRow[] dr = vsMasterDataSet.Tables[0].Select("[Order Name] like '" + txtSearch.Text.Replace("'", "''") + "%'");
                     if (dr != null && dr.Length > 0)
                     {
                         dtExcel = dr.CopyToDataTable();
@@ -882,6 +881,7 @@ public partial class PMS_ProjectCreation : System.Web.UI.Page
                 // TotalDays comes from the text box that btnEndDateChange_Click fills; if it was
                 // never computed, ConvertToInt32 decides the stored value.
                 rowProjectsSummary["TotalDays"] = CeaseFireLibrary.GenericConversion.ConvertToInt32(txtTotalDays.Text);
+                rowProjectsSummary["Remarks"] = txtRemarks.Text;
                 rowProjectsSummary["CreatedBy"] = CeaseFireLibrary.SessionManager.EmployeeID;
                 rowProjectsSummary["CreatedOn"] = System.DateTime.Now;
             }

@@ -19,6 +19,7 @@ public partial class PMS_ProjectUpdate : System.Web.UI.Page
     private const string kProjectStageUpdateDataSet = "vsProjectStageUpdateDataSet";
     //ID
     private const string kMasterID = "vsMasterID";
+    private const string kProjectStageSummaryID = "vsProjectStageSummaryID";
 
     #region ====Property Section ====
     private Guid vsMasterID
@@ -403,7 +404,7 @@ public partial class PMS_ProjectUpdate : System.Web.UI.Page
                 DataTable dt = null;
                 if (!string.IsNullOrEmpty(txtSearch.Text))
                 {
-                    DataRow[] dr = vsMasterDataSet.Tables[0].Select("[Stage Description] like '" + txtSearch.Text.Replace("'", "''") + "%'");
+                    DataRow[] dr = vsMasterDataSet.Tables[0].Select("[Customer Name] like '" + txtSearch.Text.Replace("'", "''") + "%'");
                     if (dr != null && dr.Length > 0)
                     {
                         dt = dr.CopyToDataTable();
@@ -461,7 +462,7 @@ public partial class PMS_ProjectUpdate : System.Web.UI.Page
                 txtRemarks.Focus();
                 return;
             }
-            Guid _StageSummaryID = GenericConversion.ConvertToGUID(vsProjectStageDataSet.Tables[0].Rows[0]["ProjectStageSummaryID"].ToString());
+            Guid _StageSummaryID = GenericConversion.ConvertToGUID(GenericConversion.ConvertToString(ViewState[kProjectStageSummaryID]));
 
             DataRow drw = TransactionManager.CreateDataRow("PMS_ProjectStageUpdate");
             drw["ProjectStageUpdateID"] = System.Guid.NewGuid();
@@ -565,6 +566,7 @@ public partial class PMS_ProjectUpdate : System.Web.UI.Page
     {
         try
         {
+            ViewState[kProjectStageSummaryID] = (sender as LinkButton).CommandArgument;
             txtStatusDate.Enabled = false;
             txtStatusDate.Text = DateTime.Now.ToString("dd/MM/yyyy");
             mpeUpdateStatus.Show();
