@@ -4,5 +4,6 @@
 set -euo pipefail
 root=$(cd "$(dirname "$0")" && pwd)
 trap '"$root/stop.sh"' EXIT
+"$root/stop.sh"
 FRESH_DB=1 "$root/start.sh"
 dotnet test "$root/tests/PMS.Tests.csproj" -nologo
