@@ -32,7 +32,7 @@ namespace CeaseFireLibrary
 
         public static bool IsHeadOffice
         {
-            get { return Get("IsHeadOffice") is bool && (bool)Get("IsHeadOffice"); }
+            get { return Get("IsHeadOffice") as bool? == true; }
             set { Set("IsHeadOffice", value); }
         }
 

@@ -1,6 +1,3 @@
-using System;
-using System.Web.UI;
-
 /// <summary>
 /// The message line that every page shows its success, error and information texts in.
 /// </summary>
