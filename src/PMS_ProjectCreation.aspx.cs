@@ -412,7 +412,7 @@ public partial class PMS_ProjectCreation : System.Web.UI.Page
 
     /// <summary>
     /// Exports the cached order list with a leading 1-based SL# column, so three rows get SL# 1, 2
-    /// and 3. Any failure here is swallowed with no message to the user.
+    /// and 3. A search that matches nothing exports the headings alone.
     /// </summary>
     protected void lnkExport_Click(object sender, EventArgs e)
     {
@@ -420,7 +420,7 @@ public partial class PMS_ProjectCreation : System.Web.UI.Page
         {
             if (vsMasterDataSet != null)
             {
-                DataTable dtExcel = null;
+                DataTable dtExcel = vsMasterDataSet.Tables[0].Clone();
                 if (!string.IsNullOrEmpty(txtSearch.Text))
                 {
                     // The export filter runs on Order Name, as in FillGridView.
@@ -436,8 +436,6 @@ public partial class PMS_ProjectCreation : System.Web.UI.Page
                     // ViewState table untouched.
                     dtExcel = vsMasterDataSet.Tables[0].Copy();
                 }
-                // When the search matched nothing, dtExcel is still null here and this line throws
-                // into the empty catch, so no file is produced.
                 dtExcel.Columns.Add("SL#", typeof(System.Int32)).SetOrdinal(0);
                 // column order number
                 for (int i = 0; i < dtExcel.Rows.Count; i++)
@@ -450,8 +448,9 @@ public partial class PMS_ProjectCreation : System.Web.UI.Page
 
             }
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            MessageBox.Show(Message.MessageType.Error, ex.Message);
         }
     }
 
@@ -794,8 +793,15 @@ public partial class PMS_ProjectCreation : System.Web.UI.Page
                 txtProjectStageStartDate.Focus();
                 return;
             }
-            // Unlike btnAssign_Click, this handler does not check that the stage dates fall inside
-            // the project period.
+            // As in btnAssign_Click, both stage dates must fall inside the project period.
+            if (ProjectStageStartDate.Date >= startDate.Date && ProjectStageStartDate.Date <= endDate.Date)
+            { }
+            else
+            {
+                MessageBox.Show(Message.MessageType.Error, "Stage Start Date must be between Project Start Date and End Date !");
+                txtProjectStageStartDate.Focus();
+                return;
+            }
             DateTime ProjectStageEndDate = CeaseFireLibrary.GenericConversion.ConvertToDateTime(txtProjectStageEndDate.Text);
             if (ProjectStageEndDate.Date == DateTime.MinValue.Date)
             {
@@ -812,6 +818,14 @@ public partial class PMS_ProjectCreation : System.Web.UI.Page
             if (!CeaseFireLibrary.Helper.ValidateFromDateAndTodate(txtProjectStageStartDate.Text, txtProjectStageEndDate.Text))
             {
                 MessageBox.Show(Message.MessageType.Error, "End Date must be greater Start Date !");
+                txtProjectStageEndDate.Focus();
+                return;
+            }
+            if (ProjectStageEndDate.Date >= startDate.Date && ProjectStageEndDate.Date <= endDate.Date)
+            { }
+            else
+            {
+                MessageBox.Show(Message.MessageType.Error, "Stage End Date must be between Project Start Date and End Date !");
                 txtProjectStageEndDate.Focus();
                 return;
             }

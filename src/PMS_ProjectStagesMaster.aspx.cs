@@ -531,7 +531,7 @@ public partial class PMS_ProjectStagesMaster : System.Web.UI.Page
         {
             if (vsMasterDataSet != null)
             {
-                DataTable dtreport = null;
+                DataTable dtreport = vsMasterDataSet.Tables[0].Clone();
                 if (!string.IsNullOrEmpty(txtSearch.Text))
                 {
                     // This applies the same prefix filter as the grid, so the export matches what
@@ -561,8 +561,10 @@ public partial class PMS_ProjectStagesMaster : System.Web.UI.Page
                 ExportToExcel.ConvertDtToExcel(dtreport, "ProjectStagesMaster", "");
             }
         }
-        catch (System.Exception)
-        { }
+        catch (System.Exception ex)
+        {
+            MessageBox.Show(Message.MessageType.Error, ex.Message);
+        }
     }
 
     protected void btnSearch_Click(object sender, EventArgs e)

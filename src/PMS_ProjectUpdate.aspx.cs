@@ -401,7 +401,7 @@ public partial class PMS_ProjectUpdate : System.Web.UI.Page
         {
             if (vsMasterDataSet != null)
             {
-                DataTable dt = null;
+                DataTable dt = vsMasterDataSet.Tables[0].Clone();
                 if (!string.IsNullOrEmpty(txtSearch.Text))
                 {
                     DataRow[] dr = vsMasterDataSet.Tables[0].Select("[Customer Name] like '" + txtSearch.Text.Replace("'", "''") + "%'");
@@ -424,8 +424,10 @@ public partial class PMS_ProjectUpdate : System.Web.UI.Page
                 ExportToExcel.ConvertDtToExcel(dt, "ProjectStagesMaster", "");
             }
         }
-        catch (Exception)
-        { }
+        catch (Exception ex)
+        {
+            MessageBox.Show(Message.MessageType.Error, ex.Message);
+        }
     }
     protected void btnSearch_Click(object sender, EventArgs e)
     {
@@ -659,7 +661,7 @@ public partial class PMS_ProjectUpdate : System.Web.UI.Page
             string newPath = "http://" + serverPath + path;
             if (!string.IsNullOrEmpty(newPath))
             {
-                ScriptManager.RegisterClientScriptBlock(this.Page, Page.GetType(), System.Guid.NewGuid().ToString(), "window.open('" + newPath + "',520,300,'');", true);
+                ScriptManager.RegisterClientScriptBlock(this.Page, Page.GetType(), System.Guid.NewGuid().ToString(), "window.open('" + HttpUtility.JavaScriptStringEncode(newPath) + "',520,300,'');", true);
             }
             else
             {

@@ -47,7 +47,7 @@ public class ProjectUpdateTests
     [Fact]
     public void StatusUpdatesLandOnTheirStageAndKeepTheDocument()
     {
-        Site site = PostStatus(OpenStages("E004", "JO-P02"), "SP - SPRINKLER PIPING", "STARTED", "PIPES ON SITE", "pipes.png", Png);
+        Site site = PostStatus(OpenStages("E004", "JO-P02"), "SP - SPRINKLER PIPING", "STARTED", "PIPES ON SITE", "gate's pipes.png", Png);
         Assert.Equal("information: Record updated successfully !", site.Message);
         Assert.False(site.Shows("pnlUpdateStatus"));
         Assert.Contains(site.RowTexts("grdProjectStage"), r => r.StartsWith("SP - SPRINKLER PIPING") && r.Contains("|STARTED|"));
@@ -59,8 +59,8 @@ public class ProjectUpdateTests
         Assert.Contains(site.RowTexts("grdProjectStatusView"), r => r.StartsWith("SP - SPRINKLER PIPING|E004 - DIVYA PATIL|" + Site.Day(0) + "|STARTED|PIPES ON SITE|Open"));
         Assert.Contains(site.RowTexts("grdProjectStatusView"), r => r.StartsWith("FD - FIRE DETECTION|E004 - DIVYA PATIL|" + Site.Day(0) + "|IN PROGRESS|CABLING|") && !r.EndsWith("Open"));
         string script = site.ClickRowLink("grdProjectStatusView", "PIPES ON SITE", "lbtnOpenfile").Html;
-        string url = System.Text.RegularExpressions.Regex.Match(script, "window.open\\('([^']+)'").Groups[1].Value;
-        Assert.Matches("^http://127.0.0.1:8080/Documents/\\w+_pipes.png$", url);
+        string url = System.Text.RegularExpressions.Regex.Unescape(System.Text.RegularExpressions.Regex.Match(script, @"window.open\('((?:[^'\\]|\\.)*)'").Groups[1].Value);
+        Assert.Matches("^http://127.0.0.1:8080/Documents/\\w+_gate's pipes.png$", url);
         site.Bytes(url, out byte[] served);
         Assert.Equal(Png, served);
     }
