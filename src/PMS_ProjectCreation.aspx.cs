@@ -908,7 +908,7 @@ public partial class PMS_ProjectCreation : System.Web.UI.Page
                 // generated just above, so the parent row is saved first in the transaction.
                 rowProjectStageSummary["ProjectCreationSummaryID"] = projectCreationSummaryID;
                 rowProjectStageSummary["ProjectStageID"] = projectStageID;
-                rowProjectStageSummary["Sequence"] = CeaseFireLibrary.GenericConversion.ConvertToInt32(txtSequence.Text); ;
+                rowProjectStageSummary["Sequence"] = CeaseFireLibrary.GenericConversion.ConvertToInt32(txtSequence.Text);
                 rowProjectStageSummary["DependentOn"] = CeaseFireLibrary.GenericConversion.ConvertToInt32(txtDependentOn.Text);
                 rowProjectStageSummary["ProjectStageStartDate"] = ProjectStageStartDate;
                 rowProjectStageSummary["ProjectStageEndDate"] = ProjectStageEndDate;
