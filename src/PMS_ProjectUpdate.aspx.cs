@@ -477,7 +477,7 @@ public partial class PMS_ProjectUpdate : System.Web.UI.Page
             string _FilePath = null;
             if (fuDocumment.HasFile)
             {
-                if (System.IO.Path.GetExtension(fuDocumment.FileName.ToString()).ToLower() == ".jpeg" || System.IO.Path.GetExtension(fuDocumment.FileName.ToString()).ToLower() == ".jpg" || System.IO.Path.GetExtension(fuDocumment.FileName.ToString()).ToLower() == ".png" || System.IO.Path.GetExtension(fuDocumment.FileName.ToString()).ToLower() == ".pdf")
+                if (System.IO.Path.GetExtension(fuDocumment.FileName).ToLower() == ".jpeg" || System.IO.Path.GetExtension(fuDocumment.FileName).ToLower() == ".jpg" || System.IO.Path.GetExtension(fuDocumment.FileName).ToLower() == ".png" || System.IO.Path.GetExtension(fuDocumment.FileName).ToLower() == ".pdf")
                 {
                     if (System.Configuration.ConfigurationManager.AppSettings["DocumentPath"] == null)
                     {
@@ -486,7 +486,7 @@ public partial class PMS_ProjectUpdate : System.Web.UI.Page
                     }
 
                     string filename = System.IO.Path.GetFileName(fuDocumment.PostedFile.FileName);
-                    string path = System.Configuration.ConfigurationManager.AppSettings["DocumentPath"].ToString();
+                    string path = System.Configuration.ConfigurationManager.AppSettings["DocumentPath"];
                     string serverpath = Server.MapPath("~") + "\\" + path;
                     if (!System.IO.Directory.Exists(serverpath))
                     {
@@ -634,7 +634,7 @@ public partial class PMS_ProjectUpdate : System.Web.UI.Page
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
                 LinkButton linkFile = e.Row.FindControl("lbtnOpenfile") as LinkButton;
-                if (!string.IsNullOrEmpty(linkFile.CommandArgument.ToString()))
+                if (!string.IsNullOrEmpty(linkFile.CommandArgument))
                 {
                     linkFile.Visible = true;
                 }
@@ -654,7 +654,7 @@ public partial class PMS_ProjectUpdate : System.Web.UI.Page
         try
         {
             LinkButton lnkOpen = sender as LinkButton;
-            string Path = lnkOpen.CommandArgument.ToString();
+            string Path = lnkOpen.CommandArgument;
             string serverPath = System.Web.HttpContext.Current.Request.Url.Authority;
 
             string path = Path.Remove(0, 1);
